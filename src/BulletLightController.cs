@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class BulletLightController : MonoBehaviour {
+
+	public ParticleSystem bloodSpark;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(Mathf.Abs(gameObject.transform.position.magnitude) > 1000){
+			Destroy(gameObject);
+		}
+	}
+
+	void OnTriggerEnter(Collider other){
+		if(other == null || other.gameObject == null){
+			return;
+		}
+		
+		if("Effect".Equals(other.gameObject.tag) || "Player".Equals(other.gameObject.tag)){
+			return;
+		}
+
+		Damagable daramagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
+		if(daramagable != null){
+			daramagable.damage(40);
+		}
+
+        // The spark is spawned at the prefab's own transform, not at the bullet's point of impact.
+        ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, bloodSpark.transform.position, bloodSpark.transform.rotation);
+        newBloodSpark.Play();
+        Destroy(newBloodSpark, 2);
+
+		Destroy(gameObject);
+	}
+}
