@@ -84,6 +84,7 @@ public class EmenyManager : MonoBehaviour {
                 }
             }));
 
+			newEnemy.target = game.player.getPlayerObject();
 			newEnemy.activateEnemy();
 		}
 

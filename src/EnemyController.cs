@@ -133,9 +133,14 @@ public class EnemyController : MonoBehaviour, Damagable {
 	}
 
 	/// <summary>
-	/// Not called anywhere in this file.
+	/// Called by the attack clip's event: an enemy with a rocket launches it at the target instead.
 	/// </summary>
 	private void damageTarget(){
+		if(rocket != null){
+			EnemyRocketController newRocket = (EnemyRocketController)Instantiate(rocket, rocketStart.transform.position, rocketStart.transform.rotation);
+			newRocket.activate((target.transform.position - rocketStart.transform.position).normalized);
+			return;
+		}
 		targetDamagable.damage(baseDamage);
 	}
 

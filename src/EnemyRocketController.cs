@@ -36,6 +36,7 @@ public class EnemyRocketController : MonoBehaviour, Damagable {
 
 	public void activate(Vector3 direction){
 		isActivated = true;
+		this.direction = direction;
 		gameObject.rigidbody.velocity = direction*speed;
 	}
 
