@@ -17,11 +17,11 @@ public class JobTests {
 	static T[] Live<T>() where T : Object => Object.FindObjectsOfType<T>();
 	static int State(Component c) => c.GetComponent<Animator>().GetInteger("animState");
 
-	/// <summary>The level with no waves, after its first frame.</summary>
-	static Game Quiet(int level = 0, string weapon = "bullet") {
+	/// <summary>The level after its first wave, of that many enemies.</summary>
+	static Game Play(float density, int level = 0, string weapon = "bullet") {
 		Game game = Level.Load(level, weapon);
-		Manager.enemyDensity = 0;
-		Level.Frame();
+		Manager.enemyDensity = density;
+		Run(0.2f);
 		return game;
 	}
 
@@ -39,7 +39,8 @@ public class JobTests {
 
 	[Fact]
 	public void Job01_LevelTimeGrowsWithTheLevelAndCountsDown() {
-		Game game = Quiet(2);
+		Game game = Level.Load(2);
+		Level.Frame();
 		Assert.Null(game.scoreLabel.text);
 		Run(0.5f);
 		Assert.StartsWith("01:09.", game.timerLabel.text);
@@ -53,7 +54,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job02_TimeOutWinsWithStarsFromHitPointsOnce() {
-		Game game = Quiet();
+		Game game = Play(0);
 		game.player.damage(40);
 		Run(41);
 		MFinish finish = game.finish.GetComponent<MFinish>();
@@ -73,7 +74,7 @@ public class JobTests {
 	[Fact]
 	public void Job02_StarsAreClampedToZeroToThree() {
 		foreach (int stars in new[] { -2, 7 }) {
-			Game game = Quiet(4);
+			Game game = Play(0, 4);
 			game.Complete(true, stars);
 			Assert.Equal(Math.Clamp(stars, 0, 3), game.finish.GetComponent<MFinish>().stars.Count(star => star.active));
 			Assert.Equal(Math.Clamp(stars, 0, 3), PlayerPrefs.GetInt("stars4"));
@@ -82,7 +83,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job03_DeathLosesAndSavesNothing() {
-		Game game = Quiet(3);
+		Game game = Play(0, 3);
 		game.player.damage(30);
 		Assert.Contains(Live<tk2dTextMesh>(), label => label.text == "-30");
 		Assert.Equal(0.7f, game.hitPointsBar.value, 3);
@@ -112,9 +113,7 @@ public class JobTests {
 	[Fact]
 	public void Job04_EnemyTypesFollowTheLevelAndNoWaveAfterTheEnd() {
 		foreach (int level in new[] { 1, 2 }) {
-			Game game = Level.Load(level);
-			Manager.enemyDensity = 30;
-			Run(0.2f);
+			Game game = Play(30, level);
 			Assert.Equal(level == 2, Live<EnemyController>().Any(e => e.rocket != null));
 			game.Complete(false, 0);
 			MApplication.instance.pause = false;
@@ -125,9 +124,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job05_EnemyWalksToThePlayerStopsAndHitsIt() {
-		Game game = Level.Load();
-		Manager.enemyDensity = 1;
-		Run(0.2f);
+		Game game = Play(1);
 		EnemyController enemy = Live<EnemyController>().Single();
 		Run(6);
 		float distance = Vector3.Distance(enemy.transform.position, game.player.getPosition());
@@ -140,7 +137,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job05_RocketEnemyLaunchesAtTheTargetAndTouchStopsAnEnemy() {
-		Game game = Quiet(2);
+		Game game = Play(0, 2);
 		EnemyController shooter = Enemy(0, 8, 1), toucher = Enemy(0.5f, 0);
 		shooter.target = toucher.target = game.player.gameObject;
 		shooter.activateEnemy();
@@ -155,12 +152,12 @@ public class JobTests {
 
 	[Fact]
 	public void Job06_KillScoresOnceAndTheBodyGoes() {
-		Game game = Level.Load();
-		Manager.enemyDensity = 1;
-		Run(0.2f);
-		EnemyController enemy = Live<EnemyController>().Single();
+		Game game = Play(2);
+		EnemyController enemy = Live<EnemyController>()[0], other = Live<EnemyController>()[1];
 		float hpSeen = 0;
 		enemy.addDamageEvent((amount, hp) => hpSeen = hp);
+		other.damage(10);
+		Assert.Equal(0, hpSeen);
 		enemy.damage(60);
 		Assert.Equal(40, hpSeen);
 		enemy.damage(60);
@@ -171,13 +168,13 @@ public class JobTests {
 		Assert.Equal(100, game.score);
 		Assert.Contains(Live<tk2dTextMesh>(), label => label.text == "+100");
 		Run(1.1f);
-		Assert.Empty(Live<EnemyController>());
+		Assert.Equal(new[] { other }, Live<EnemyController>());
 		Assert.Equal(100, game.score);
 	}
 
 	[Fact]
 	public void Job07_ClickTurnsTheTurretAndFiresOnce() {
-		Game game = Quiet();
+		Game game = Play(0);
 		EnemyController enemy = Enemy(0, 8);
 		Quaternion before = game.horizontTurret.transform.rotation;
 		Click(Camera.main.WorldToScreenPoint(enemy.transform.position + Vector3.up));
@@ -193,7 +190,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job07_TouchShootsAndAButtonDoesNot() {
-		Game game = Quiet();
+		Game game = Play(0);
 		Click(new Vector3(760, 440, 0));
 		Run(1);
 		Assert.Empty(Live<BulletController>());
@@ -204,7 +201,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job08_BulletBlowsUpOnADamagableAndPassesThePlayer() {
-		Game game = Quiet();
+		Game game = Play(0);
 		EnemyController enemy = Enemy(0, 10);
 		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
 		Object.Instantiate(game.weaponManager.projectile, game.player.getPosition(), Quaternion.identity);
@@ -217,7 +214,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job09_ExplosionHurtsEnemiesOnEveryStep() {
-		Game game = Quiet();
+		Game game = Play(0);
 		EnemyController enemy = Enemy(0, 0.5f);
 		enemy.hitPoints = 1000;
 		ExplosionController explosion = game.weaponManager.projectile.GetComponent<BulletController>().explosion;
@@ -229,7 +226,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job10_LightBulletWoundsWithASpark() {
-		Game game = Quiet(0, "light");
+		Game game = Play(0, 0, "light");
 		EnemyController enemy = Enemy(0, 10);
 		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
 		Run(0.5f);
@@ -240,7 +237,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job11_ArrowLodgesInTheHipsOnItsFirstContactOnly() {
-		Game game = Quiet(0, "arrow");
+		Game game = Play(0, 0, "arrow");
 		EnemyController enemy = Enemy(0, 10);
 		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
 		Run(0.5f);
@@ -259,7 +256,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job11_ArrowSticksToTheTerrain() {
-		Game game = Quiet(0, "arrow");
+		Game game = Play(0, 0, "arrow");
 		game.weaponManager.tryFire(new Vector3(0, 0, 5));
 		Run(0.5f);
 		ArrowController arrow = Live<ArrowController>().Single();
@@ -269,7 +266,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job12_SwordSwingHitsEachEnemyOnceThenIdles() {
-		Game game = Quiet();
+		Game game = Play(0);
 		EnemyController near = Enemy(0, 3), far = Enemy(0, 9);
 		Assert.True(Level.Press("lightGunBtn"));
 		Run(0.1f);
@@ -284,7 +281,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job13_RocketSpeedsUpHitsThePlayerAndBlowsUp() {
-		Game game = Quiet(2);
+		Game game = Play(0, 2);
 		EnemyController enemy = Enemy(0, 6);
 		EnemyRocketController rocketPrefab = Manager.enemies[1].rocket;
 		EnemyRocketController rocket = (EnemyRocketController)Object.Instantiate(rocketPrefab, new Vector3(0, 1, 8), Quaternion.identity);
@@ -309,7 +306,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job14_CleaningZoneDestroysWhatEnters() {
-		Quiet();
+		Play(0);
 		Vector3 zone = Live<CleaningController>().Single().transform.position;
 		Enemy(zone.x, zone.z);
 		Level.Frame();
@@ -318,7 +315,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job15_CameraCirclesThePlayerAtButtonSpeeds() {
-		Game game = Quiet();
+		Game game = Play(0);
 		foreach (var (button, presses, degrees) in new[] { ("LeftBtn", 20, 25f), ("RightBtn", 30, -25f), ("LeftBtn", 10, 0f) }) {
 			for (int i = 0; i < presses; i++) Level.Press(button);
 			Vector3 before = Camera.main.transform.position;
@@ -334,7 +331,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job16_PauseStopsTimeAndBackTogglesItThenLeaves() {
-		Game game = Quiet();
+		Game game = Play(0);
 		Assert.True(Level.Press("PauseBtn"));
 		string timer = game.timerLabel.text;
 		Run(1);
@@ -355,7 +352,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job17_FinishButtonsRetryOrGoToTheMenu() {
-		Game game = Quiet();
+		Game game = Play(0);
 		game.Complete(false, 0);
 		Assert.True(Level.Press("MenuBtn"));
 		Assert.True(Level.Press("NextBtn"));
@@ -370,7 +367,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job18_SpaceSavesAScreenshot() {
-		Quiet();
+		Play(0);
 		int before = Directory.GetFiles(Application.persistentDataPath).Length;
 		Input.keysDown.Add(KeyCode.Space);
 		Level.Frame();
