@@ -66,7 +66,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public Rigidbody rigidbody => gameObject.rigidbody;
-		public ParticleSystem particleSystem => gameObject.particleSystem;
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 	}
 
