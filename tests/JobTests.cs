@@ -31,6 +31,14 @@ public class JobTests {
 		return enemy;
 	}
 
+	/// <summary>The level with an enemy ahead, at which the player fires that weapon.</summary>
+	static EnemyController FiredAt(string weapon) {
+		Game game = Play(0, 0, weapon);
+		EnemyController enemy = Enemy(0, 10);
+		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
+		return enemy;
+	}
+
 	static void Click(Vector3 screenPoint) {
 		Input.mouseDown = true;
 		Input.mousePosition = screenPoint;
@@ -201,9 +209,8 @@ public class JobTests {
 
 	[Fact]
 	public void Job08_BulletBlowsUpOnADamagableAndPassesThePlayer() {
-		Game game = Play(0);
-		EnemyController enemy = Enemy(0, 10);
-		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
+		EnemyController enemy = FiredAt("bullet");
+		Game game = Level.game;
 		Object.Instantiate(game.weaponManager.projectile, game.player.getPosition(), Quaternion.identity);
 		Object.Instantiate(game.weaponManager.projectile, new Vector3(0, 0, 1001), Quaternion.identity);
 		Run(0.5f);
@@ -226,9 +233,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job10_LightBulletWoundsWithASpark() {
-		Game game = Play(0, 0, "light");
-		EnemyController enemy = Enemy(0, 10);
-		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
+		EnemyController enemy = FiredAt("light");
 		Run(0.5f);
 		Assert.Equal(60, enemy.hitPoints);
 		Assert.Single(Live<ParticleSystem>());
@@ -237,9 +242,7 @@ public class JobTests {
 
 	[Fact]
 	public void Job11_ArrowLodgesInTheHipsOnItsFirstContactOnly() {
-		Game game = Play(0, 0, "arrow");
-		EnemyController enemy = Enemy(0, 10);
-		game.weaponManager.tryFire(enemy.transform.position + Vector3.up);
+		EnemyController enemy = FiredAt("arrow");
 		Run(0.5f);
 		ArrowController arrow = Live<ArrowController>().Single();
 		Assert.Equal(60, enemy.hitPoints);
