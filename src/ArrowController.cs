@@ -44,8 +44,8 @@ public class ArrowController : MonoBehaviour {
 				ParticleSystem backSpark = (ParticleSystem)Instantiate(bloodSpark, gameObject.transform.position, gameObject.transform.rotation*Quaternion.Euler(180, 0, 0));
 				firstSpark.Play();
 				backSpark.Play();
-				Destroy(firstSpark, 2);
-				Destroy(backSpark, 2);
+				Destroy(firstSpark.gameObject, 2);
+				Destroy(backSpark.gameObject, 2);
 			}
 		}
 

@@ -29,10 +29,9 @@ public class BulletLightController : MonoBehaviour {
 			daramagable.damage(40);
 		}
 
-        // The spark is spawned at the prefab's own transform, not at the bullet's point of impact.
-        ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, bloodSpark.transform.position, bloodSpark.transform.rotation);
+        ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, gameObject.transform.position, bloodSpark.transform.rotation);
         newBloodSpark.Play();
-        Destroy(newBloodSpark, 2);
+        Destroy(newBloodSpark.gameObject, 2);
 
 		Destroy(gameObject);
 	}

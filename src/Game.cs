@@ -75,7 +75,7 @@ public class Game : MScene {
 		tk2dTextMesh newTextMesh = (tk2dTextMesh)Instantiate(plusLabel, position + Vector3.up*3, Camera.main.transform.rotation);
 		newTextMesh.text = "+" + score;
 		newTextMesh.rigidbody.velocity = Vector3.up*2;
-		Destroy(newTextMesh, 4);
+		Destroy(newTextMesh.gameObject, 4);
 
 		addScore(score);
 	}
@@ -113,10 +113,9 @@ public class Game : MScene {
 	}
 	
 	public static void screenShoote(){
-		// Two separate random numbers are drawn, so the logged name and the saved file name
-		// usually differ.
-		Debug.Log(Application.persistentDataPath + "/screen"+Random.Range(0,11111)+".png");
-		Application.CaptureScreenshot(Application.persistentDataPath + "/screen"+Random.Range(0,11111)+".png");
+		string path = Application.persistentDataPath + "/screen"+Random.Range(0,11111)+".png";
+		Debug.Log(path);
+		Application.CaptureScreenshot(path);
 	}
 
 	public void ShowPause(){
@@ -183,9 +182,9 @@ public class Game : MScene {
 
 		if (complete) {
 			MApplication.instance.profile.setStars(MApplication.instance.currentLevel, stars);
-			// This sets the unlocked level count directly, so replaying an earlier level lowers
-			// it.
-			MApplication.instance.profile.levels = MApplication.instance.currentLevel + 1;
+			// Unlocks the next level; replaying an earlier level keeps the later ones unlocked.
+			if(MApplication.instance.profile.levels <= MApplication.instance.currentLevel)
+				MApplication.instance.profile.levels = MApplication.instance.currentLevel + 1;
 		}		
 	}
 
@@ -202,7 +201,9 @@ public class Game : MScene {
 
 		Ray ray = Camera.main.ScreenPointToRay(clickPosition);
 		RaycastHit hit;
-		Physics.Raycast(ray, out hit);
+		if(!Physics.Raycast(ray, out hit)){
+			return;
+		}
 		
 		turrelDirection = horizontTurret.transform.position - hit.point;
 		
@@ -303,7 +304,7 @@ public class Game : MScene {
 		tk2dTextMesh newTextMesh = (tk2dTextMesh)Instantiate(labelProto, position + Vector3.up*3, Camera.main.transform.rotation);
 		newTextMesh.text = text;
 		newTextMesh.rigidbody.velocity = Vector3.up*2;
-		Destroy(newTextMesh, 4);
+		Destroy(newTextMesh.gameObject, 4);
 	}
 
 	public void inGameLabel(Vector3 position, string text){

@@ -33,7 +33,7 @@ public class PlayerSwordController : MonoBehaviour {
 			if(bloodSpark != null){
 				ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, swordEdge.transform.position, gameObject.transform.rotation);
 				newBloodSpark.Play();
-				Destroy(newBloodSpark, 2);
+				Destroy(newBloodSpark.gameObject, 2);
 			}
 		}
 	}

@@ -63,6 +63,7 @@ public class JobTests {
 	[Fact]
 	public void Job02_TimeOutWinsWithStarsFromHitPointsOnce() {
 		Game game = Play(0);
+		MApplication.instance.profile.levels = 3;
 		game.player.damage(40);
 		Run(41);
 		MFinish finish = game.finish.GetComponent<MFinish>();
@@ -71,7 +72,7 @@ public class JobTests {
 		Assert.Equal(new Color(0, 1, 0), finish.label.color);
 		Assert.Equal(1, finish.stars.Count(star => star.active));
 		Assert.Equal(1, PlayerPrefs.GetInt("stars0"));
-		Assert.Equal(1, MApplication.instance.profile.levels);
+		Assert.Equal(3, MApplication.instance.profile.levels);
 		Assert.Contains("Interstitial", log.ToString());
 		Assert.True(MApplication.instance.pause);
 		Assert.Equal(0, Time.timeScale);
@@ -86,6 +87,7 @@ public class JobTests {
 			game.Complete(true, stars);
 			Assert.Equal(Math.Clamp(stars, 0, 3), game.finish.GetComponent<MFinish>().stars.Count(star => star.active));
 			Assert.Equal(Math.Clamp(stars, 0, 3), PlayerPrefs.GetInt("stars4"));
+			Assert.Equal(5, MApplication.instance.profile.levels);
 		}
 	}
 
@@ -200,6 +202,9 @@ public class JobTests {
 	public void Job07_TouchShootsAndAButtonDoesNot() {
 		Game game = Play(0);
 		Click(new Vector3(760, 440, 0));
+		Camera.main.transform.rotation = Quaternion.identity;
+		Click(new Vector3(400, 400, 0));
+		Assert.DoesNotContain("Exception", log.ToString());
 		Run(1);
 		Assert.Empty(Live<BulletController>());
 		Input.touches = new[] { new Touch { position = new Vector3(400, 200, 0) } };
@@ -237,7 +242,10 @@ public class JobTests {
 		Run(0.5f);
 		Assert.Equal(60, enemy.hitPoints);
 		Assert.Single(Live<ParticleSystem>());
+		Assert.Equal(enemy.transform.position.z, Live<ParticleSystem>()[0].transform.position.z, 1f);
 		Assert.Empty(Live<BulletLightController>());
+		Run(2);
+		Assert.Null(GameObject.Find("BloodSpark"));
 	}
 
 	[Fact]
@@ -255,6 +263,8 @@ public class JobTests {
 		Run(0.1f);
 		Assert.Equal(100, other.hitPoints);
 		Assert.Equal(60, enemy.hitPoints);
+		Run(2);
+		Assert.Null(GameObject.Find("BloodSpark"));
 	}
 
 	[Fact]
