@@ -34,9 +34,9 @@ public class ArrowController : MonoBehaviour {
 		}
 		// Finds the first MonoBehaviour on the hit object and uses it only if that component
 		// implements Damagable.
-		Damagable daramagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
-		if(daramagable != null){
-			daramagable.damage(40);
+		Damagable damagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
+		if(damagable != null){
+			damagable.damage(40);
 			if(bloodSpark != null){
 				ParticleSystem firstSpark = (ParticleSystem)Instantiate(bloodSpark, gameObject.transform.position, gameObject.transform.rotation);
 				// A second spark turned 180 degrees about X sprays blood out the far side of the

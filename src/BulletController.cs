@@ -35,9 +35,9 @@ public class BulletController : MonoBehaviour {
 		newExplosion.particleSystem.Play();
 		Destroy(newExplosion, newExplosion.particleSystem.duration);
 
-		Damagable daramagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
-		if(daramagable != null){
-			daramagable.damage(100);
+		Damagable damagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
+		if(damagable != null){
+			damagable.damage(100);
 		}
 
 		// The bullet is removed after a single hit.

@@ -24,9 +24,9 @@ public class BulletLightController : MonoBehaviour {
 			return;
 		}
 
-		Damagable daramagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
-		if(daramagable != null){
-			daramagable.damage(40);
+		Damagable damagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
+		if(damagable != null){
+			damagable.damage(40);
 		}
 
         ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, gameObject.transform.position, bloodSpark.transform.rotation);

@@ -291,11 +291,11 @@ public class Game : MScene {
 		Vector3 centerWorld = player.getPosition();
 		Vector3 cameraC = new Vector3(Camera.main.transform.position.x, 0 ,Camera.main.transform.position.z);
 		Vector3 centerP = new Vector3(centerWorld.x, 0, centerWorld.z);
-		Vector3 GO = cameraC - centerP;
+		Vector3 offset = cameraC - centerP;
 		// Orbits the camera around the player on the XZ plane and keeps its height.
-		GO = Quaternion.Euler(0, turnAngle, 0) * GO;
-		Vector3 l = centerP + GO;
-		Camera.main.transform.position = new Vector3(l.x, Camera.main.transform.position.y, l.z);
+		offset = Quaternion.Euler(0, turnAngle, 0) * offset;
+		Vector3 newPosition = centerP + offset;
+		Camera.main.transform.position = new Vector3(newPosition.x, Camera.main.transform.position.y, newPosition.z);
 		Utils.turnAToB3D(Camera.main.transform, centerWorld, Time.deltaTime);
 	}
 

@@ -17,15 +17,15 @@ public class PlayerController : MonoBehaviour, AnimationProccedable, Damagable{
 	// Use this for initialization
 	void Start () {
 		currentHitPoints = MAX_HIT_POINTS;
-		test();
+		logAnimState();
 	}
 
 	/// <summary>
 	/// Logs the anim state every 5 seconds for as long as the object lives.
 	/// </summary>
-	void test(){
+	void logAnimState(){
 		Debug.Log("Player animState=" + animState);
-		Invoke("test", 5);
+		Invoke("logAnimState", 5);
 	}
 
 	// Update is called once per frame

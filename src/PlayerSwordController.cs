@@ -27,9 +27,9 @@ public class PlayerSwordController : MonoBehaviour {
 			return;
 		}
 
-		Damagable daramagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
-		if(daramagable != null){
-			daramagable.damage(80);
+		Damagable damagable = other.gameObject.GetComponent<MonoBehaviour>() as Damagable;
+		if(damagable != null){
+			damagable.damage(80);
 			if(bloodSpark != null){
 				ParticleSystem newBloodSpark = (ParticleSystem)Instantiate(bloodSpark, swordEdge.transform.position, gameObject.transform.rotation);
 				newBloodSpark.Play();
