@@ -13,7 +13,6 @@ public class ArrowController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector3 i = gameObject.transform.position;
 	}
 
 	/// <summary>

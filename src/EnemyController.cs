@@ -122,7 +122,7 @@ public class EnemyController : MonoBehaviour, Damagable {
 	}
 
 	void OnTriggerEnter(Collider other){
-		if((other.gameObject).Equals(target)){
+		if(other.gameObject.Equals(target)){
 			Debug.Log("Riched target");
 			// On touching the target, the attack distance is reset to the current distance plus
 			// 0.2, so the enemy stays in attack range where it stopped.

@@ -47,7 +47,7 @@ public class Game : MScene {
 	}
 	
 	void Update () {
-		if(Input.GetKeyDown((KeyCode.Space))){
+		if(Input.GetKeyDown(KeyCode.Space)){
 			screenShoote();
 		}
 		
