@@ -46,7 +46,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job01_LevelTimeGrowsWithTheLevelAndCountsDown() {
+	public void LevelTimeGrowsWithTheLevelAndCountsDown() {
 		Game game = Level.Load(2);
 		Level.Frame();
 		Assert.Null(game.scoreLabel.text);
@@ -61,7 +61,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job02_TimeOutWinsWithStarsFromHitPointsOnce() {
+	public void TimeOutWinsWithStarsFromHitPointsOnce() {
 		Game game = Play(0);
 		MApplication.instance.profile.levels = 3;
 		game.player.damage(40);
@@ -81,7 +81,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job02_StarsAreClampedToZeroToThree() {
+	public void StarsAreClampedToZeroToThree() {
 		foreach (int stars in new[] { -2, 7 }) {
 			Game game = Play(0, 4);
 			game.Complete(true, stars);
@@ -92,7 +92,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job03_DeathLosesAndSavesNothing() {
+	public void DeathLosesAndSavesNothing() {
 		Game game = Play(0, 3);
 		game.player.damage(30);
 		Assert.Contains(Live<tk2dTextMesh>(), label => label.text == "-30");
@@ -107,7 +107,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job04_WavesGrowEveryTenSecondsOnTheSpawnPlanes() {
+	public void WavesGrowEveryTenSecondsOnTheSpawnPlanes() {
 		Level.Load();
 		Run(0.06f);
 		Assert.Empty(Live<EnemyController>());
@@ -121,7 +121,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job04_EnemyTypesFollowTheLevelAndNoWaveAfterTheEnd() {
+	public void EnemyTypesFollowTheLevelAndNoWaveAfterTheEnd() {
 		foreach (int level in new[] { 1, 2 }) {
 			Game game = Play(30, level);
 			Assert.Equal(level == 2, Live<EnemyController>().Any(e => e.rocket != null));
@@ -133,7 +133,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job05_EnemyWalksToThePlayerStopsAndHitsIt() {
+	public void EnemyWalksToThePlayerStopsAndHitsIt() {
 		Game game = Play(1);
 		EnemyController enemy = Live<EnemyController>().Single();
 		Run(6);
@@ -146,7 +146,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job05_RocketEnemyLaunchesAtTheTargetAndTouchStopsAnEnemy() {
+	public void RocketEnemyLaunchesAtTheTargetAndTouchStopsAnEnemy() {
 		Game game = Play(0, 2);
 		EnemyController shooter = Enemy(0, 8, 1), toucher = Enemy(0.5f, 0);
 		shooter.target = toucher.target = game.player.gameObject;
@@ -161,7 +161,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job06_KillScoresOnceAndTheBodyGoes() {
+	public void KillScoresOnceAndTheBodyGoes() {
 		Game game = Play(2);
 		EnemyController enemy = Live<EnemyController>()[0], other = Live<EnemyController>()[1];
 		float hpSeen = 0;
@@ -183,7 +183,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job07_ClickTurnsTheTurretAndFiresOnce() {
+	public void ClickTurnsTheTurretAndFiresOnce() {
 		Game game = Play(0);
 		EnemyController enemy = Enemy(0, 8);
 		Quaternion before = game.horizontTurret.transform.rotation;
@@ -199,7 +199,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job07_TouchShootsAndAButtonDoesNot() {
+	public void TouchShootsAndAButtonDoesNot() {
 		Game game = Play(0);
 		Click(new Vector3(760, 440, 0));
 		Camera.main.transform.rotation = Quaternion.identity;
@@ -213,7 +213,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job08_BulletBlowsUpOnADamagableAndPassesThePlayer() {
+	public void BulletBlowsUpOnADamagableAndPassesThePlayer() {
 		EnemyController enemy = FiredAt("bullet");
 		Game game = Level.game;
 		Object.Instantiate(game.weaponManager.projectile, game.player.getPosition(), Quaternion.identity);
@@ -225,7 +225,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job09_ExplosionHurtsEnemiesOnEveryStep() {
+	public void ExplosionHurtsEnemiesOnEveryStep() {
 		Game game = Play(0);
 		EnemyController enemy = Enemy(0, 0.5f);
 		enemy.hitPoints = 1000;
@@ -237,7 +237,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job10_LightBulletWoundsWithASpark() {
+	public void LightBulletWoundsWithASpark() {
 		EnemyController enemy = FiredAt("light");
 		Run(0.5f);
 		Assert.Equal(60, enemy.hitPoints);
@@ -249,7 +249,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_ArrowLodgesInTheHipsOnItsFirstContactOnly() {
+	public void ArrowLodgesInTheHipsOnItsFirstContactOnly() {
 		EnemyController enemy = FiredAt("arrow");
 		Run(0.5f);
 		ArrowController arrow = Live<ArrowController>().Single();
@@ -268,7 +268,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_ArrowSticksToTheTerrain() {
+	public void ArrowSticksToTheTerrain() {
 		Game game = Play(0, 0, "arrow");
 		game.weaponManager.tryFire(new Vector3(0, 0, 5));
 		Run(0.5f);
@@ -278,7 +278,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job12_SwordSwingHitsEachEnemyOnceThenIdles() {
+	public void SwordSwingHitsEachEnemyOnceThenIdles() {
 		Game game = Play(0);
 		EnemyController near = Enemy(0, 3), far = Enemy(0, 9);
 		Assert.True(Level.Press("lightGunBtn"));
@@ -293,7 +293,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job13_RocketSpeedsUpHitsThePlayerAndBlowsUp() {
+	public void RocketSpeedsUpHitsThePlayerAndBlowsUp() {
 		Game game = Play(0, 2);
 		EnemyController enemy = Enemy(0, 6);
 		EnemyRocketController rocketPrefab = Manager.enemies[1].rocket;
@@ -318,7 +318,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job14_CleaningZoneDestroysWhatEnters() {
+	public void CleaningZoneDestroysWhatEnters() {
 		Play(0);
 		Vector3 zone = Live<CleaningController>().Single().transform.position;
 		Enemy(zone.x, zone.z);
@@ -327,7 +327,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job15_CameraCirclesThePlayerAtButtonSpeeds() {
+	public void CameraCirclesThePlayerAtButtonSpeeds() {
 		Game game = Play(0);
 		foreach (var (button, presses, degrees) in new[] { ("LeftBtn", 20, 25f), ("RightBtn", 30, -25f), ("LeftBtn", 10, 0f) }) {
 			for (int i = 0; i < presses; i++) Level.Press(button);
@@ -343,7 +343,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job16_PauseStopsTimeAndBackTogglesItThenLeaves() {
+	public void PauseStopsTimeAndBackTogglesItThenLeaves() {
 		Game game = Play(0);
 		Assert.True(Level.Press("PauseBtn"));
 		string timer = game.timerLabel.text;
@@ -364,7 +364,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job17_FinishButtonsRetryOrGoToTheMenu() {
+	public void FinishButtonsRetryOrGoToTheMenu() {
 		Game game = Play(0);
 		game.Complete(false, 0);
 		Assert.True(Level.Press("MenuBtn"));
@@ -379,7 +379,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job18_SpaceSavesAScreenshot() {
+	public void SpaceSavesAScreenshot() {
 		Play(0);
 		int before = Directory.GetFiles(Application.persistentDataPath).Length;
 		Input.keysDown.Add(KeyCode.Space);
